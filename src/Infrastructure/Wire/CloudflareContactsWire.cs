@@ -1,0 +1,23 @@
+using System.Text;
+using System.Text.Json.Serialization;
+
+namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
+
+/// <summary>
+/// Internal wire model for §5.3.4 <c>params.contacts</c>. The only current field is
+/// <see cref="Registrant"/>; <see cref="object.ToString"/> masks it so contact data
+/// never reaches logs.
+/// </summary>
+internal sealed record CloudflareContactsWire(
+    [property: JsonPropertyName("registrant")] CloudflareContactWire Registrant)
+{
+    /// <summary>
+    /// Record ToString calls this method, so replacing it keeps the registrant out of any printed
+    /// or logged form.
+    /// </summary>
+    private bool PrintMembers(StringBuilder builder)
+    {
+        builder.Append("Registrant = ").Append("***");
+        return true;
+    }
+}
