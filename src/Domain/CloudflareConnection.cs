@@ -43,7 +43,7 @@ internal sealed record CloudflareConnection(string AccountId, string Token, Clou
         // The environment is set from the host's test-mode switch, and only once the credentials
         // have passed their checks.
         return IsApiAddress(connection.ApiUrl)
-            ? new CloudflareConnection(accountId, token, connection.TestMode ? CloudflareEnvironment.Test : CloudflareEnvironment.Live)
+            ? new CloudflareConnection(accountId, token, connection.TestMode ? CloudflareEnvironment.Sandbox : CloudflareEnvironment.Production)
             : null;
     }
 

@@ -1,3 +1,4 @@
+using Hostpanel.Sdk.Plugins.Registrar;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
@@ -5,7 +6,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
 /// <summary>
 /// Cloudflare gave nothing usable for an operation.
 /// </summary>
-internal sealed class CloudflareUnavailableException : Exception
+internal sealed class CloudflareUnavailableException : RegistrarUnavailableException
 {
 	public CloudflareUnavailableException(
 		string operation,

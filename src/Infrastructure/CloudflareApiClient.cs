@@ -397,8 +397,8 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // far are discarded.
         throw new CloudflareUnavailableException(
             "GetRecords",
-            CloudflareFailureKind.Outage,
-            message: "the zone has more pages of records than the plugin reads");
+            CloudflareFailureKind.TooLarge,
+            detail: "the zone has more pages of records than the plugin reads");
     }
 
     /// <inheritdoc/>

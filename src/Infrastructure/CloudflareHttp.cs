@@ -95,15 +95,15 @@ internal sealed class CloudflareHttp
         request.Headers.Authorization = new AuthenticationHeaderValue(AuthorizationScheme, connection.Token);
         request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue(JsonMediaType));
 
-        if (call.RespondAsync)
+        if (call.FollowsRedirect)
         {
             request.Headers.Add(PreferHeader, RespondAsyncPreference);
         }
 
-        if (call.JsonBody is not null)
+        if (call.Content is not null)
         {
             // This also sets Content-Type to application/json with charset utf-8.
-            request.Content = new StringContent(call.JsonBody, Encoding.UTF8, JsonMediaType);
+            request.Content = new StringContent(call.Content, Encoding.UTF8, JsonMediaType);
         }
 
         return request;

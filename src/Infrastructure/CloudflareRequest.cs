@@ -7,9 +7,9 @@ internal sealed record CloudflareCall(
     string Operation,
     HttpMethod Method,
     string PathAndQuery,
-    string? JsonBody = null,
+    string? Content = null,
     bool NotFoundIsAbsence = false,
-    bool RespondAsync = false)
+    bool FollowsRedirect = false)
 {
     /// <summary>
     /// Replaces the generated record printing, so ToString and logs show only the operation and the

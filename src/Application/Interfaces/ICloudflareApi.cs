@@ -78,7 +78,7 @@ internal interface ICloudflareApi
         CloudflareConnection connection, CloudflareZone zone, CancellationToken ct);
 
     Task<CloudflareReply<IReadOnlyList<RegistrarDnsRecord>>> GetRecordsAsync(
-        CloudflareConnection connection, CloudflareZone zone, RegistrarDnsRecord like, CancellationToken ct);
+        CloudflareConnection connection, CloudflareZone zone, RegistrarDnsRecord? like, CancellationToken ct);
 
     /// <summary>
     /// A plain reply carries no value, so success here returns nothing about the added record.

@@ -42,8 +42,8 @@ internal static class CloudflareBodyMapper
 
     private static string PrivacyWord(bool redaction)
         {
-        // Privacy is only a flag here: true sends redaction and false sends public, so no other
+        // Privacy is only a flag here: true sends redaction and false sends off, so no other
         // mode can be requested.
-        return CloudflareWords.WordOf(redaction ? CloudflarePrivacyMode.Redaction : CloudflarePrivacyMode.Public);
+        return CloudflareWords.WordOf(redaction ? CloudflarePrivacyMode.Redaction : CloudflarePrivacyMode.Off);
         }
     }

@@ -29,7 +29,7 @@ internal static class CloudflareDomainReader
 
         // Only pending and transferring registrations may lack an expiry. For every other status a
         // missing expiry is an error.
-        if (wire.ExpiresAt is null && status is not (CloudflareDomainStatus.Pending or CloudflareDomainStatus.Transferring))
+        if (wire.ExpiresAt is null && status is not (CloudflareDomainStatus.RegistrationPending or CloudflareDomainStatus.TransferPending))
             {
             throw CloudflareUnavailableException.Unexpected(operation, "the registration has no expiry");
             }
