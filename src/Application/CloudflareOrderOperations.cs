@@ -47,11 +47,11 @@ internal sealed class CloudflareOrderOperations
             return ValueResult<RegistrarAvailability, RegistrarRefusalReason>
                 .Done(new RegistrarAvailability(Available: true));
 
-        // Only a reason that maps to InvalidDomain is given as an answer about the name, as
+        // Only a reason that maps to DomainUnavailable is given as an answer about the name, as
         // unavailable with its own availability reason and any premium price. Every other mapped
         // reason refuses the check outright.
         var why = CloudflareOutcomes.RegistrationReasonOf(reason);
-        if (why != RegistrarRefusalReason.InvalidDomain)
+        if (why != RegistrarRefusalReason.DomainUnavailable)
             return ValueResult<RegistrarAvailability, RegistrarRefusalReason>.Refused(why);
 
         return ValueResult<RegistrarAvailability, RegistrarRefusalReason>.Done(
