@@ -193,8 +193,8 @@ public sealed class JobTests
         Assert.Equal(["gold.net", "gold.uk"], (await Suggest("gold", 10, "com", "net", "uk")).Value!.Select(name => name.Name));
         Assert.Equal(["gold.net"], (await Suggest(" gold ", 2)).Value!.Select(name => name.Name));
         Assert.Equal(RegistrarRefusalReason.InvalidDomain, (await Suggest("  ", 5)).Reason);
-        IRegistrarSuggestionsPlugin sandbox = new Panel(testMode: true).Plugin;
-        Assert.Equal(ResultKind.NotSupported, (await sandbox.GetSuggestionsAsync(new(new Panel(testMode: true).Connection, "gold", 5, []), None)).Kind);
+        var sandbox = new Panel(testMode: true);
+        Assert.Equal(ResultKind.NotSupported, (await ((IRegistrarSuggestionsPlugin)sandbox.Plugin).GetSuggestionsAsync(new(sandbox.Connection, "gold", 5, []), None)).Kind);
     }
 
     [Fact]
