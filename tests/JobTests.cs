@@ -37,7 +37,8 @@ public sealed class JobTests
         Assert.Equal(ResultKind.AlreadyDone, (await _panel.Registrar.RegisterAsync(_panel.Order("fresh.com"), None)).Kind);
 
         async Task<RegistrarRefusalReason?> Refusal(RegistrarRegisterContext order) => (await _panel.Registrar.RegisterAsync(order, None)).Reason;
-        Assert.Equal(RegistrarRefusalReason.DomainNotFound, await Refusal(_panel.Order("other.com", years: 11)));
+        Assert.Equal(RegistrarRefusalReason.RequestRejected, await Refusal(_panel.Order("other.com", years: 0)));
+        Assert.Equal(RegistrarRefusalReason.RequestRejected, await Refusal(_panel.Order("other.com", years: 11)));
         Assert.Equal(RegistrarRefusalReason.MissingContacts, await Refusal(_panel.Order("other.com", contact: Contact with { Email = " " })));
         Assert.Equal(RegistrarRefusalReason.TldNotSupported, await Refusal(
             _panel.Order("other.com") with { ExtendedAttributes = new Dictionary<string, string> { ["nomad"] = "1" } }));

@@ -79,9 +79,9 @@ internal sealed class CloudflareOrderOperations
         // WHY Cloudflare sells only whole-year terms; a recorded choice it
         // cannot carry out is a refusal, not something quietly rounded. The range
         // is the registry's own: one through ten years (Cloudflare, register
-        // domain).
+        // domain). A bad term is a rejected request, not a missing name.
         if (context.Years is < 1 or > 10)
-            return Refused(RegistrarRefusalReason.DomainNotFound);
+            return Refused(RegistrarRefusalReason.RequestRejected);
 
         // WHY: a contact Cloudflare cannot carry is a contact it would turn away
         // vaguely — refused here, for what is wrong with it.
