@@ -28,7 +28,7 @@ internal sealed class CloudflareDomainLoader
     public Task<CloudflareLoaded<CloudflareZone>> LoadZoneAsync(
         RegistrarConnection raw, RegistrarDomain domain, CancellationToken ct)
         => LoadAsync(raw, domain, (connection, name) =>
-            connection.Environment == Domain.Enums.CloudflareEnvironment.Sandbox
+            connection.Environment == CloudflareEnvironment.Sandbox
                 ? Task.FromResult(CloudflareReply<CloudflareZone>.Refused(CloudflareRefusal.NoSandbox))
                 : _api.GetZoneAsync(connection, name, ct));
 

@@ -60,17 +60,17 @@ public sealed class CloudflareRegistrarPlugin
         // keep is shared across all operations. The loader is built from the client, so the client
         // must exist first.
         var client = new CloudflareApiClient(new CloudflareHttp(transport, deadline, time), logger);
-        var domain = new CloudflareDomainLoader(client);
+        var loader = new CloudflareDomainLoader(client);
 
-        _orders = new CloudflareOrderOperations(client, domain);
-        _settings = new CloudflareSettingsOperations(client, domain);
-        _dns = new CloudflareDnsOperations(client, domain);
+        _orders = new CloudflareOrderOperations(client, loader);
+        _settings = new CloudflareSettingsOperations(client, loader);
+        _dns = new CloudflareDnsOperations(client, loader);
         // Apart from the client, the account group is the only one given the logger.
         _account = new CloudflareAccountOperations(client, logger);
         _domainList = new CloudflareDomainListOperations(client);
-        _dnssec = new CloudflareDnssecOperations(client, domain);
+        _dnssec = new CloudflareDnssecOperations(client, loader);
         _suggestions = new CloudflareSuggestionsOperations(client);
-        _unsupported = new CloudflareUnsupportedOperations(domain);
+        _unsupported = new CloudflareUnsupportedOperations(loader);
     }
 
     public Task<ValueResult<RegistrarAvailability, RegistrarRefusalReason>> CheckAvailabilityAsync(

@@ -93,7 +93,7 @@ internal sealed class CloudflareSettingsOperations
     /// predicate then picks AlreadyDone or NotSupported, and nothing is ever changed at Cloudflare.
     /// </summary>
     private async Task<OperationResult<RegistrarRefusalReason>> AnswerFlagAsync(
-        global::Hostpanel.Sdk.Plugins.Registrar.RegistrarConnection connection,
+        RegistrarConnection connection,
         RegistrarDomain domain,
         Func<CloudflareDomainInfo, bool> isAsWanted,
         CancellationToken ct)

@@ -2,6 +2,7 @@ using Hostpanel.Sdk.Plugins.Enums;
 using Hostpanel.Sdk.Plugins.Registrar;
 using Hostpanel.Sdk.Plugins.Results;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Application.Interfaces;
+using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Application;
@@ -20,15 +21,15 @@ internal sealed class CloudflareSuggestionsOperations
     public async Task<ValueResult<IReadOnlyList<RegistrarSuggestion>, RegistrarRefusalReason>> GetSuggestionsAsync(
         RegistrarSuggestionsContext context, CancellationToken ct)
     {
-        // A connection that yields no settings is denied before the sandbox check.
-        var settings = Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.CloudflareConnection.TryCreate(context.Connection);
-        if (settings is null)
+        // A connection that cannot be used is denied before the sandbox check.
+        var connection = CloudflareConnection.TryCreate(context.Connection);
+        if (connection is null)
             return CloudflareOutcomes.Denied<IReadOnlyList<RegistrarSuggestion>>();
 
         // The sandbox creates nothing for registration, so its search cannot report what could be
         // bought: offering it to a customer would turn the refusal into a false availability. The
         // decision is here rather than in the client so no other operation is affected.
-        if (settings.Environment == CloudflareEnvironment.Sandbox)
+        if (connection.Environment == CloudflareEnvironment.Sandbox)
             return ValueResult<IReadOnlyList<RegistrarSuggestion>, RegistrarRefusalReason>.NotSupported();
 
         var query = context.Query.Trim();
@@ -38,7 +39,7 @@ internal sealed class CloudflareSuggestionsOperations
             return ValueResult<IReadOnlyList<RegistrarSuggestion>, RegistrarRefusalReason>
                 .Refused(RegistrarRefusalReason.InvalidDomain);
 
-        var reply = await _api.SearchAsync(settings, query, context.Limit, ct).ConfigureAwait(false);
+        var reply = await _api.SearchAsync(connection, query, context.Limit, ct).ConfigureAwait(false);
         if (reply.Refusal is { } refusal)
             return CloudflareOutcomes.Refused<IReadOnlyList<RegistrarSuggestion>>(refusal);
 

@@ -19,7 +19,7 @@ internal sealed class CloudflareUnsupportedOperations
     /// Loads the registration and answers NotSupported, or the refusal met while loading it.
     /// </summary>
     public async Task<ValueResult<T, RegistrarRefusalReason>> ValueAsync<T>(
-        global::Hostpanel.Sdk.Plugins.Registrar.RegistrarConnection connection, RegistrarDomain domain, CancellationToken ct)
+        RegistrarConnection connection, RegistrarDomain domain, CancellationToken ct)
         where T : class
     {
         // A loader refusal takes the place of NotSupported, so an unknown domain reports its own
@@ -34,7 +34,7 @@ internal sealed class CloudflareUnsupportedOperations
     /// The same loading, for an action.
     /// </summary>
     public async Task<OperationResult<RegistrarRefusalReason>> ActionAsync(
-        global::Hostpanel.Sdk.Plugins.Registrar.RegistrarConnection connection, RegistrarDomain domain, CancellationToken ct)
+        RegistrarConnection connection, RegistrarDomain domain, CancellationToken ct)
     {
         // Same precedence as ValueAsync: the loader's refusal wins over NotSupported.
         var loaded = await _loader.LoadRegistrationAsync(connection, domain, ct).ConfigureAwait(false);

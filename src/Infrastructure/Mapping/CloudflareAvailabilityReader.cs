@@ -1,6 +1,7 @@
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
 
 using System.Linq;
+using global::Hostpanel.Sdk.Plugins.Registrar;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
@@ -13,15 +14,14 @@ internal static class CloudflareAvailabilityReader
         {
         // Entries are compared after parsing, as CloudflareDomainName values rather than raw text.
         // A null list and null entries are skipped rather than thrown on.
-        CloudflareCheckedDomainWire? checked_ = (wire.Domains ?? System.Array.Empty<CloudflareCheckedDomainWire>())
+        CloudflareCheckedDomainWire? entry = (wire.Domains ?? Array.Empty<CloudflareCheckedDomainWire>())
             .OfType<CloudflareCheckedDomainWire>()
             .FirstOrDefault(candidate => CloudflareDomainName.TryParse(candidate.Name) == domain);
-        if (checked_ == null)
+        if (entry == null)
             {
             throw CloudflareUnavailableException.Unexpected(operation, "the answer holds no entry for the name");
             }
 
-        CloudflareCheckedDomainWire entry = checked_;
         // A missing flag is not read as false, because that would report a refusal the API never
         // made.
         if (entry.Registrable is not { } registrable)
@@ -61,7 +61,7 @@ internal static class CloudflareAvailabilityReader
             };
         }
 
-    private static global::Hostpanel.Sdk.Plugins.Registrar.RegistrarPremiumPrice? PriceOf(CloudflarePricingWire? pricing)
+    private static RegistrarPremiumPrice? PriceOf(CloudflarePricingWire? pricing)
         {
         // Missing pricing gives no price rather than an error, and the premium reason still
         // stands.

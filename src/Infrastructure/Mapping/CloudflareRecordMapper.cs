@@ -1,4 +1,5 @@
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
+using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 using Hostpanel.Sdk.Plugins.Enums;
 using Hostpanel.Sdk.Plugins.Registrar;
@@ -9,7 +10,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
 ///     Moves a DNS record across the registrar boundary. It reads the wire shape and builds the request body.
 ///     A record Cloudflare sends that cannot be read fails with
 ///     <see cref="CloudflareUnavailableException.Unexpected(string, string, int?)"/>, so it reaches the panel
-///     as an <see cref="Hostpanel.Sdk.Plugins.Registrar.RegistrarUnavailableException"/>.
+///     as an <see cref="RegistrarUnavailableException"/>.
 ///     Which record types the panel manages is the business of
 ///     <see cref="CloudflareDnsRecords"/>.
 /// </summary>
@@ -47,7 +48,7 @@ internal static class CloudflareRecordMapper
     ///     <see langword="null"/>.
     /// </summary>
     /// <exception cref="CloudflareUnavailableException">
-    ///     With <see cref="CloudflareUnavailableCategory.Unexpected"/> when a supported record is
+    ///     With <see cref="CloudflareFailureKind.Unexpected"/> when a supported record is
     ///     missing <c>id</c>, <c>name</c>, <c>content</c>, <c>ttl</c> or, for an MX, <c>priority</c>, or its
     ///     <c>TXT</c> content is not quoted.
     /// </exception>
@@ -68,12 +69,12 @@ internal static class CloudflareRecordMapper
         string value = type == RegistrarDnsRecordType.TXT ? CloudflareTxt.Unquoted(content)
                                                                 ?? throw CloudflareUnavailableException.Unexpected(operation, "a text record is not quoted")
                            : content;
-        // An MX without a priority fails. Every other type carries a null weight.
-        int? weight = type == RegistrarDnsRecordType.MX
+        // An MX without a priority fails. Every other type carries a null priority.
+        int? priority = type == RegistrarDnsRecordType.MX
                           ? wire.Priority ?? throw CloudflareUnavailableException.Unexpected(operation, "a mail exchanger has no priority")
                           : null;
         int period = ttl == 1 ? 0 : ttl; // Cloudflare writes an automatic time to live as 1, the panel as 0.
-        return new RegistrarDnsRecord(id, type, name, value, period, weight)
+        return new RegistrarDnsRecord(id, type, name, value, period, priority)
         {
             Proxied = wire.Proxied,
             Comment = wire.Comment

@@ -1,5 +1,6 @@
 using System.Linq;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
+using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
@@ -14,7 +15,7 @@ internal static class CloudflareRegistrationPageReader
 {
     /// <summary>Reads a page out of its wire shape.</summary>
     /// <exception cref="CloudflareUnavailableException">
-    ///     With <see cref="CloudflareUnavailableCategory.Unexpected"/> when no result comes; when an element is empty; when a registration
+    ///     With <see cref="CloudflareFailureKind.Unexpected"/> when no result comes; when an element is empty; when a registration
     ///     holds no usable name; or when <see cref="CloudflareDomainReader"/> rejects a registration.
     /// </exception>
     public static CloudflareRegistrationPage Read(

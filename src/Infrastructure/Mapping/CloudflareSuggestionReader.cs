@@ -1,4 +1,5 @@
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
+using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
@@ -13,7 +14,7 @@ internal static class CloudflareSuggestionReader
 {
     /// <summary>Reads the list out of its wire form, in the order served.</summary>
     /// <exception cref="CloudflareUnavailableException">
-    ///     With <see cref="CloudflareUnavailableCategory.Unexpected"/> when the answer holds no list of names; when an element is empty;
+    ///     With <see cref="CloudflareFailureKind.Unexpected"/> when the answer holds no list of names; when an element is empty;
     ///     when an entry holds no usable name; or when an entry does not say whether its name is registrable.
     /// </exception>
     public static IReadOnlyList<CloudflareDomainName> Read(string operation, CloudflareDomainCheckWire wire)
@@ -23,13 +24,12 @@ internal static class CloudflareSuggestionReader
             wire.Domains ??
             throw CloudflareUnavailableException.Unexpected(operation, "the answer holds no list of names");
         List<CloudflareDomainName> names = [];
-        foreach (CloudflareCheckedDomainWire? element in entries)
+        foreach (CloudflareCheckedDomainWire? entry in entries)
         {
-            if (element is null)
+            if (entry is null)
             {
                 throw CloudflareUnavailableException.Unexpected(operation, "the answer has an empty element");
             }
-            var entry = element;
             // The name and the registrable flag are checked on every entry before filtering. An
             // unusable entry fails the answer even when it would not be suggested.
             CloudflareDomainName name = CloudflareDomainName.TryParse(entry.Name)

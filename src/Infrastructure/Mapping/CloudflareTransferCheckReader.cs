@@ -15,7 +15,7 @@ internal static class CloudflareTransferCheckReader
 {
     /// <summary>Reads the check for the name out of the wire form.</summary>
     /// <exception cref="CloudflareUnavailableException">
-    ///     With <see cref="CloudflareUnavailableCategory.Unexpected"/> when the answer holds no entry for the name; when the entry does not say
+    ///     With <see cref="CloudflareFailureKind.Unexpected"/> when the answer holds no entry for the name; when the entry does not say
     ///     whether the name is transferable; or when a reason is not documented or the verdict and its reasons disagree.
     /// </exception>
     public static CloudflareTransferCheck Read(

@@ -13,7 +13,7 @@ internal static class CloudflareWorkflowReader
 {
     /// <summary>Reads the progress out of the wire form.</summary>
     /// <exception cref="CloudflareUnavailableException">
-    ///     With <see cref="CloudflareUnavailableCategory.Unexpected"/> when the state is not documented, the completed flag is missing,
+    ///     With <see cref="CloudflareFailureKind.Unexpected"/> when the state is not documented, the completed flag is missing,
     ///     or the state and the completed flag disagree.
     /// </exception>
     public static CloudflareWorkflow Read(string operation, CloudflareWorkflowWire wire)

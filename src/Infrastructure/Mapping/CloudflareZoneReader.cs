@@ -1,5 +1,6 @@
 using System.Linq;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain;
+using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
@@ -18,7 +19,7 @@ internal static class CloudflareZoneReader
     /// <param name="page">The page of zones.</param>
     /// <returns>The zone, or <see langword="null"/> when the name is not hosted.</returns>
     /// <exception cref="CloudflareUnavailableException">
-    ///     With <see cref="CloudflareUnavailableCategory.Unexpected"/> when more than one zone matches the name
+    ///     With <see cref="CloudflareFailureKind.Unexpected"/> when more than one zone matches the name
     ///     or the matching zone has no usable identifier.
     /// </exception>
     public static CloudflareZone? Read(
