@@ -80,7 +80,7 @@ internal sealed class CloudflareOrderOperations
         // cannot carry out is a refusal, not something quietly rounded. The range
         // is the registry's own: one through ten years (Cloudflare, register
         // domain). A bad term is a rejected request, not a missing name.
-        if (context.Years is < 1 or > 10)
+        if (context.Years is < CloudflareLimits.MinYears or > CloudflareLimits.MaxYears)
             return Refused(RegistrarRefusalReason.RequestRejected);
 
         // WHY: a contact Cloudflare cannot carry is a contact it would turn away

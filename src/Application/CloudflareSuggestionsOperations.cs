@@ -35,7 +35,7 @@ internal sealed class CloudflareSuggestionsOperations
         var query = context.Query.Trim();
         // A DNS name is at most 253 characters, so a longer query cannot be a name. A limit below
         // 1 is refused the same way.
-        if (query.Length is 0 or > 253 || context.Limit < 1)
+        if (query.Length is 0 or > CloudflareLimits.MaxNameLength || context.Limit < CloudflareLimits.MinSuggestions)
             return ValueResult<IReadOnlyList<RegistrarSuggestion>, RegistrarRefusalReason>
                 .Refused(RegistrarRefusalReason.InvalidDomain);
 

@@ -18,12 +18,12 @@ internal sealed class CloudflareDomainListOperations(ICloudflareApi api)
         var cursor = context.Cursor;
         // A null cursor asks for the first page. A cursor that is blank or longer than 256
         // characters is refused without calling the service.
-        if (cursor is not null && (string.IsNullOrWhiteSpace(cursor) || cursor.Length > 256))
+        if (cursor is not null && (string.IsNullOrWhiteSpace(cursor) || cursor.Length > CloudflareLimits.MaxCursorLength))
             return ValueResult<RegistrarDomainPage, RegistrarRefusalReason>.Refused(
                 RegistrarRefusalReason.InvalidCursor);
         // Each request asks for at most 50 registrations, and the returned cursor leads to the
         // next page.
-        var reply = await api.ListRegistrationsAsync(connection, cursor, 50, ct).ConfigureAwait(false);
+        var reply = await api.ListRegistrationsAsync(connection, cursor, CloudflareLimits.ListPageSize, ct).ConfigureAwait(false);
         if (reply.Refusal is { } reason) return CloudflareOutcomes.Refused<RegistrarDomainPage>(reason);
         return ValueResult<RegistrarDomainPage, RegistrarRefusalReason>.Done(new RegistrarDomainPage(
             reply.Value.Registrations.Select(info => new RegistrarListedDomain(

@@ -50,7 +50,7 @@ internal sealed record CloudflareConnection(string AccountId, string Token, Clou
     /// <summary>
     /// The account identifier's shape: 1 to 32 ASCII letters or digits.
     /// </summary>
-    public static bool IsIdentifier(string text) => text.Length is >= 1 and <= 32 && text.All(char.IsAsciiLetterOrDigit);
+    public static bool IsIdentifier(string text) => text.Length is >= CloudflareLimits.MinLength and <= CloudflareLimits.MaxIdentifierLength && text.All(char.IsAsciiLetterOrDigit);
 
     /// <summary>
     /// Only letters, digits, "-" and "_" are allowed, 1 to 128 of them. The token is therefore

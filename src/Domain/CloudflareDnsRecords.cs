@@ -44,8 +44,8 @@ internal static class CloudflareDnsRecords
     /// </summary>
     public static bool IsAcceptable(RegistrarDnsRecord record) =>
              IsFindable(record)
-         && record.Ttl is 0 or >= 60 and <= 86400
-         && (record.Type != RegistrarDnsRecordType.MX || record.Priority is >= 0 and <= 65535)
+         && record.Ttl is 0 or >= CloudflareLimits.MinTtl and <= CloudflareLimits.MaxTtl
+         && (record.Type != RegistrarDnsRecordType.MX || record.Priority is >= 0 and <= CloudflareLimits.MaxPriority)
          && (record.Proxied != true || (IsProxyable(record.Type) && record.Ttl == 0));
 
     /// <summary>Same type, same name.</summary>

@@ -23,8 +23,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain
         /// </summary>
         public static bool IsLabel(string label)
         {
-            var length = label.Length;
-            if (length is < 1 or > 63 || label[0] == '-' || label[^1] == '-')
+            if (label.Length is < CloudflareLimits.MinLength or > CloudflareLimits.MaxLabelLength || label[0] == '-' || label[^1] == '-')
             {
                 return false;
             }
@@ -116,7 +115,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain
             // && binds tighter than ||, so "*" skips the length and character checks. A "*" inside
             // a longer label is still refused.
             return label == Wildcard
-                || label.Length is >= 1 and <= 63
+                || label.Length is >= CloudflareLimits.MinLength and <= CloudflareLimits.MaxLabelLength
                 && label.All(character => char.IsAsciiLetterOrDigit(character) || character is '-' or '_');
         }
     }

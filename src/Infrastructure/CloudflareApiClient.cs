@@ -203,7 +203,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // reading every registration.
         var path = CloudflarePaths.WithQuery(
             CloudflarePaths.RegistrationList(connection),
-            ("per_page", CloudflarePaths.Number(1)));
+            ("per_page", CloudflarePaths.Number(CloudflareLimits.ProbePageSize)));
 
         var call = new CloudflareCall(
             "ListRegistrations",
@@ -351,10 +351,8 @@ internal sealed class CloudflareApiClient : ICloudflareApi
     {
         // This caps the number of pages read, not the page size. RecordQuery asks for 100 records
         // per page, so at most 100 × 100 = 10,000 records are read.
-        const int LargestPage = 100;
-
         var records = new List<RegistrarDnsRecord>();
-        for (var number = 1; number <= LargestPage; number++)
+        for (var number = 1; number <= CloudflareLimits.MaxRecordPages; number++)
         {
             var call = new CloudflareCall(
                 "GetRecords",
@@ -474,7 +472,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         }
 
         query.Add(("page", CloudflarePaths.Number(number)));
-        query.Add(("per_page", CloudflarePaths.Number(100)));
+        query.Add(("per_page", CloudflarePaths.Number(CloudflareLimits.RecordsPerPage)));
 
         return query.ToArray();
     }

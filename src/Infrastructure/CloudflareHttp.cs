@@ -20,10 +20,6 @@ internal sealed class CloudflareHttp
     private const string PreferHeader = "Prefer";
     private const string RespondAsyncPreference = "respond-async";
     private const string JsonMediaType = "application/json";
-    /// <summary>
-    /// 4 * 1024 * 1024 = 4,194,304 bytes of answer at most.
-    /// </summary>
-    private const int ResponseBytesLimit = 4 * 1024 * 1024;
 
     private readonly IPanelTransport _transport;
     private readonly TimeSpan _deadline;
@@ -65,7 +61,7 @@ internal sealed class CloudflareHttp
             }
 
             // The same deadline is passed again for reading the body.
-            var body = await _http.ReadBoundedAsync(response, ResponseBytesLimit, _deadline, ct);
+            var body = await _http.ReadBoundedAsync(response, CloudflareLimits.MaxResponseBytes, _deadline, ct);
             return new CloudflareHttpReply(response.StatusCode, Encoding.UTF8.GetString(body));
         }
         catch (PluginHttpException fault)

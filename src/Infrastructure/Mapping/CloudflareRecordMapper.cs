@@ -36,7 +36,7 @@ internal static class CloudflareRecordMapper
             Type: word,
             Name: CloudflareHostName.Qualify(record.Host, zone.Name.Name),
             Content: caa is null ? ContentOf(record) : null,
-            Ttl: record.Ttl == 0 ? 1 : record.Ttl,
+            Ttl: record.Ttl == 0 ? CloudflareLimits.AutomaticTtl : record.Ttl,
             Priority: record.Type == RegistrarDnsRecordType.MX ? record.Priority : null,
             Proxied: CloudflareDnsRecords.IsProxyable(record.Type) ? record.Proxied : null,
             Comment: record.Comment,
@@ -73,7 +73,7 @@ internal static class CloudflareRecordMapper
         int? priority = type == RegistrarDnsRecordType.MX
                           ? wire.Priority ?? throw CloudflareUnavailableException.Unexpected(operation, "a mail exchanger has no priority")
                           : null;
-        int period = ttl == 1 ? 0 : ttl; // Cloudflare writes an automatic time to live as 1, the panel as 0.
+        int period = ttl == CloudflareLimits.AutomaticTtl ? 0 : ttl; // Cloudflare writes an automatic time to live as 1, the panel as 0.
         return new RegistrarDnsRecord(id, type, name, value, period, priority)
         {
             Proxied = wire.Proxied,
