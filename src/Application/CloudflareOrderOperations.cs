@@ -132,7 +132,7 @@ internal sealed class CloudflareOrderOperations
         if (workflow.Refusal is { } refused)
             return CloudflareOutcomes.Refused<RegistrarOrder>(refused);
 
-        return Ordered(operation: "Register", domain, workflow.Value);
+        return Ordered(operation: CloudflareOperations.Register, domain, workflow.Value);
     }
 
     public async Task<ValueResult<RegistrarOrder, RegistrarRefusalReason>> TransferAsync(
@@ -210,7 +210,7 @@ internal sealed class CloudflareOrderOperations
         if (workflow.Refusal is { } refused)
             return CloudflareOutcomes.Refused<RegistrarOrder>(refused);
 
-        return Ordered(operation: "TransferIn", domain, workflow.Value);
+        return Ordered(operation: CloudflareOperations.TransferIn, domain, workflow.Value);
     }
 
     public async Task<ValueResult<RegistrarOrder, RegistrarRefusalReason>> CheckDomainActiveAsync(

@@ -57,7 +57,7 @@ internal sealed class CloudflareSettingsOperations
         // unavailable rather than returned as a refusal.
         if (current.Refusal is null && current.Value.IsUnderWay)
             throw CloudflareUnavailableException.Unexpected(
-                "SetAutoRenew", "an earlier update has not finished");
+                CloudflareOperations.SetAutoRenew, "an earlier update has not finished");
 
         var started = await _api.SetAutoRenewAsync(
                 loaded.Connection, loaded.Name, context.Enabled, ct)
@@ -68,7 +68,7 @@ internal sealed class CloudflareSettingsOperations
         // reported as done.
         if (started.Value.State != CloudflareWorkflowState.Succeeded)
             throw CloudflareUnavailableException.Unexpected(
-                "SetAutoRenew", "the update has not succeeded");
+                CloudflareOperations.SetAutoRenew, "the update has not succeeded");
 
         return OperationResult<RegistrarRefusalReason>.Done();
     }

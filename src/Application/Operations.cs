@@ -126,7 +126,7 @@ internal sealed class CloudflareDnsOperations(ICloudflareApi api, CloudflareDoma
     /// reported as an unexpected service reply, not as a refusal.
     /// </summary>
     private static string IdOf(RegistrarDnsRecord record)
-        => record.Id ?? throw CloudflareUnavailableException.Unexpected("GetRecords", "a record has no identifier", null);
+        => record.Id ?? throw CloudflareUnavailableException.Unexpected(CloudflareOperations.GetRecords, "a record has no identifier");
 
     private static OperationResult<RegistrarRefusalReason> Answer(CloudflareReply reply) => reply.Refusal is { } refusal
         ? CloudflareOutcomes.ActionFailure(refusal)

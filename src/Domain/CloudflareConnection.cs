@@ -72,8 +72,8 @@ internal sealed record CloudflareConnection(string AccountId, string Token, Clou
             && uri.UserInfo.Length == 0
             && uri.Query.Length == 0
             && uri.Fragment.Length == 0
-            && string.Equals(uri.Host, "api.cloudflare.com", StringComparison.OrdinalIgnoreCase)
-            && uri.AbsolutePath is "/" or ApiPathWithoutSlash or (ApiPathWithoutSlash + "/");
+            && string.Equals(uri.Host, CloudflareEndpoints.Host, StringComparison.OrdinalIgnoreCase)
+            && uri.AbsolutePath is "/" or ApiPathWithoutSlash or CloudflareEndpoints.ApiPath;
     }
 
     /// <summary>Redacted: neither the account identifier nor the token is printed.</summary>

@@ -38,7 +38,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // GetRegistration, GetExtension and GetWorkflow pass NotFoundIsAbsence: true to the
         // refusal classifier. Calls that change state and list calls pass false.
         var call = new CloudflareCall(
-            "GetRegistration",
+            CloudflareOperations.GetRegistration,
             HttpMethod.Get,
             CloudflarePaths.Registration(connection, domain),
             Content: null,
@@ -60,7 +60,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
     {
         var request = new CloudflareDomainCheckRequestWire(new[] { domain.Name });
         var call = new CloudflareCall(
-            "CheckAvailability",
+            CloudflareOperations.CheckAvailability,
             HttpMethod.Post,
             CloudflarePaths.Check(connection),
             CloudflareJson.Write(request),
@@ -86,7 +86,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
             new CloudflareTransferCheckDomainWire(domain.Name, CloudflareBodyMapper.EncodedCode(authCode)),
         });
         var call = new CloudflareCall(
-            "CheckTransfer",
+            CloudflareOperations.CheckTransfer,
             HttpMethod.Post,
             CloudflarePaths.TransferEligibility(connection),
             CloudflareJson.Write(wire),
@@ -105,7 +105,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         CancellationToken ct)
     {
         var call = new CloudflareCall(
-            "GetExtension",
+            CloudflareOperations.GetExtension,
             HttpMethod.Get,
             CloudflarePaths.Extension(connection, domain),
             Content: null,
@@ -146,7 +146,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // Only Register, TransferIn and SetAutoRenew set FollowsRedirect. Each of them answers
         // with a workflow rather than the changed object.
         var call = new CloudflareCall(
-            "Register",
+            CloudflareOperations.Register,
             HttpMethod.Post,
             CloudflarePaths.RegistrationList(connection),
             CloudflareJson.Write(CloudflareBodyMapper.Registration(registration)),
@@ -165,7 +165,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         CancellationToken ct)
     {
         var call = new CloudflareCall(
-            "TransferIn",
+            CloudflareOperations.TransferIn,
             HttpMethod.Post,
             CloudflarePaths.Transfer(connection, transfer.Domain),
             CloudflareJson.Write(CloudflareBodyMapper.Transfer(transfer)),
@@ -186,7 +186,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // This is the same path GetRegistration reads, sent as a PATCH. The answer is a workflow,
         // not the updated registration.
         var call = new CloudflareCall(
-            "SetAutoRenew",
+            CloudflareOperations.SetAutoRenew,
             HttpMethod.Patch,
             CloudflarePaths.Registration(connection, domain),
             CloudflareJson.Write(new CloudflareAutoRenewWire(enabled)),
@@ -203,10 +203,10 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // reading every registration.
         var path = CloudflarePaths.WithQuery(
             CloudflarePaths.RegistrationList(connection),
-            ("per_page", CloudflarePaths.Number(CloudflareLimits.ProbePageSize)));
+            (CloudflareQueryKeys.PerPage, CloudflarePaths.Number(CloudflareLimits.ProbePageSize)));
 
         var call = new CloudflareCall(
-            "ListRegistrations",
+            CloudflareOperations.ListRegistrations,
             HttpMethod.Get,
             path,
             Content: null,
@@ -234,15 +234,15 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         int pageSize,
         CancellationToken ct)
     {
-        var query = new List<(string, string)> { ("per_page", CloudflarePaths.Number(pageSize)) };
+        var query = new List<(string, string)> { (CloudflareQueryKeys.PerPage, CloudflarePaths.Number(pageSize)) };
         // A null cursor asks for the first page.
         if (cursor is not null)
         {
-            query.Add(("cursor", cursor));
+            query.Add((CloudflareQueryKeys.Cursor, cursor));
         }
 
         var call = new CloudflareCall(
-            "ListRegistrations",
+            CloudflareOperations.ListRegistrations,
             HttpMethod.Get,
             CloudflarePaths.WithQuery(CloudflarePaths.RegistrationList(connection), query.ToArray()),
             Content: null,
@@ -263,11 +263,11 @@ internal sealed class CloudflareApiClient : ICloudflareApi
     {
         var path = CloudflarePaths.WithQuery(
             CloudflarePaths.Search(connection),
-            ("q", term),
-            ("limit", CloudflarePaths.Number(limit)));
+            (CloudflareQueryKeys.Term, term),
+            (CloudflareQueryKeys.Limit, CloudflarePaths.Number(limit)));
 
         var call = new CloudflareCall(
-            "SearchDomains",
+            CloudflareOperations.SearchDomains,
             HttpMethod.Get,
             path,
             Content: null,
@@ -287,7 +287,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         CancellationToken ct)
     {
         var call = new CloudflareCall(
-            "GetDnssec",
+            CloudflareOperations.GetDnssec,
             HttpMethod.Get,
             CloudflarePaths.ZoneDnssec(zone),
             Content: null,
@@ -308,7 +308,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // reader expects.
         var wire = new CloudflareDnssecChangeWire(CloudflareWords.WordOf(CloudflareDnssecStatus.Disabled));
         var call = new CloudflareCall(
-            "DisableDnssec",
+            CloudflareOperations.DisableDnssec,
             HttpMethod.Patch,
             CloudflarePaths.ZoneDnssec(zone),
             CloudflareJson.Write(wire),
@@ -328,11 +328,11 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // connection's account.
         var path = CloudflarePaths.WithQuery(
             CloudflarePaths.ZoneList(),
-            ("name", domain.Name),
-            ("account.id", connection.AccountId));
+            (CloudflareQueryKeys.Name, domain.Name),
+            (CloudflareQueryKeys.AccountId, connection.AccountId));
 
         var call = new CloudflareCall(
-            "GetZone",
+            CloudflareOperations.GetZone,
             HttpMethod.Get,
             path,
             Content: null,
@@ -355,7 +355,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         for (var number = 1; number <= CloudflareLimits.MaxRecordPages; number++)
         {
             var call = new CloudflareCall(
-                "GetRecords",
+                CloudflareOperations.GetRecords,
                 HttpMethod.Get,
                 CloudflarePaths.WithQuery(CloudflarePaths.Records(zone), RecordQuery(zone, like, number)),
                 Content: null,
@@ -394,7 +394,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         // This is reached only when the reported page count exceeds 100. The records gathered so
         // far are discarded.
         throw new CloudflareUnavailableException(
-            "GetRecords",
+            CloudflareOperations.GetRecords,
             CloudflareFailureKind.TooLarge,
             detail: "the zone has more pages of records than the plugin reads");
     }
@@ -407,7 +407,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         CancellationToken ct)
     {
         var call = new CloudflareCall(
-            "AddRecord",
+            CloudflareOperations.AddRecord,
             HttpMethod.Post,
             CloudflarePaths.Records(zone),
             CloudflareJson.Write(CloudflareRecordMapper.ToBody(zone, record)),
@@ -426,7 +426,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         CancellationToken ct)
     {
         var call = new CloudflareCall(
-            "UpdateRecord",
+            CloudflareOperations.UpdateRecord,
             HttpMethod.Patch,
             CloudflarePaths.Record(zone, recordId),
             CloudflareJson.Write(CloudflareRecordMapper.ToBody(zone, record)),
@@ -444,7 +444,7 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         CancellationToken ct)
     {
         var call = new CloudflareCall(
-            "DeleteRecord",
+            CloudflareOperations.DeleteRecord,
             HttpMethod.Delete,
             CloudflarePaths.Record(zone, recordId),
             Content: null,
@@ -467,12 +467,12 @@ internal sealed class CloudflareApiClient : ICloudflareApi
         var query = new List<(string Name, string Value)>();
         if (like is not null)
         {
-            query.Add(("type", CloudflareRecordMapper.WordOf(like.Type)));
-            query.Add(("name", CloudflareHostName.Qualify(like.Host, zone.Name.Name)));
+            query.Add((CloudflareQueryKeys.Type, CloudflareRecordMapper.WordOf(like.Type)));
+            query.Add((CloudflareQueryKeys.Name, CloudflareHostName.Qualify(like.Host, zone.Name.Name)));
         }
 
-        query.Add(("page", CloudflarePaths.Number(number)));
-        query.Add(("per_page", CloudflarePaths.Number(CloudflareLimits.RecordsPerPage)));
+        query.Add((CloudflareQueryKeys.Page, CloudflarePaths.Number(number)));
+        query.Add((CloudflareQueryKeys.PerPage, CloudflarePaths.Number(CloudflareLimits.RecordsPerPage)));
 
         return query.ToArray();
     }

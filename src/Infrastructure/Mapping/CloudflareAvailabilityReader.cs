@@ -55,8 +55,8 @@ internal static class CloudflareAvailabilityReader
         // free at the standard price. Its price may still be null.
         return tier switch
             {
-            "standard" => new CloudflareAvailability(null, null),
-            "premium" => new CloudflareAvailability(CloudflareUnavailableReason.DomainPremium, PriceOf(entry.Pricing)),
+            CloudflareWords.StandardTier => new CloudflareAvailability(null, null),
+            CloudflareWords.PremiumTier => new CloudflareAvailability(CloudflareUnavailableReason.DomainPremium, PriceOf(entry.Pricing)),
             _ => throw CloudflareUnavailableException.Unexpected(operation, "the entry has a tier that is not documented"),
             };
         }
