@@ -7,7 +7,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
 
 /// <summary>
 ///     Reads a page out of the wire shape of
-///     <c>GET /v1/accounts/{account}/registrar/registrations</c>: every registered domain on it, and the cursor
+///     <c>GET accounts/{account}/registrar/registrations</c>: every registered domain on it, and the cursor
 ///     of the next page. A registration whose name cannot be read makes the operation unavailable instead of
 ///     being left out of the listing.
 /// </summary>

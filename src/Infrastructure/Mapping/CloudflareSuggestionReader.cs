@@ -6,7 +6,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
 
 /// <summary>
 ///     Reads a list of suggested names out of the wire shape of
-///     <c>GET /v1/accounts/{account}/registrar/domain-check</c>.
+///     <c>GET accounts/{account}/registrar/domain-search</c>, the domain check's shape.
 ///     A name is suggested when its entry is marked registrable and
 ///     <see cref="CloudflareAvailabilityReader"/> finds its tier registrable.
 /// </summary>

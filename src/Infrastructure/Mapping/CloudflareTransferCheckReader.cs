@@ -7,7 +7,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
 
 /// <summary>
 ///     Reads the transfer check for one name out of the wire shape of
-///     <c>GET /v1/accounts/{account}/registrar/domains/check-transfer-availability</c>.
+///     <c>POST accounts/{account}/registrar/domain-transfer-check</c>.
 ///     Each reason is read from its code; an undocumented reason, or a verdict that disagrees with its reasons,
 ///     makes the answer unusable.
 /// </summary>

@@ -5,8 +5,9 @@ using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
 
 /// <summary>
-///     Reads the progress of a registration out of the wire shape of
-///     <c>GET /v1/accounts/{account}/registrar/registration/{domain}/workflow</c>.
+///     Reads the progress of a workflow out of the wire shape of
+///     <c>GET accounts/{account}/registrar/registrations/{domain}/registration-status</c>,
+///     which the transfer-in and update statuses share.
 ///     The state is read from its word, and it must agree with the completed flag.
 /// </summary>
 internal static class CloudflareWorkflowReader

@@ -7,7 +7,7 @@ namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Mapping;
 
 /// <summary>
 ///     Reads the zone that hosts a name out of a page of
-///     <c>GET /v1/zones</c>.
+///     <c>GET zones</c>.
 /// </summary>
 internal static class CloudflareZoneReader
 {

@@ -4,7 +4,7 @@ using System.Text.Json.Serialization;
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 
 /// <summary>
-/// Internal wire model for §5.3.4 <c>params.contacts.registrant</c>. All three fields are
+/// Internal wire model for <c>contacts.registrant</c>. All three fields are
 /// required by Cloudflare. <see cref="object.ToString"/> masks every value so personal
 /// data never reaches logs.
 /// </summary>

@@ -4,7 +4,7 @@ using System.Text.Json.Serialization;
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 
 /// <summary>
-/// Internal wire model for §5.3.4 <c>params.contacts</c>. The only current field is
+/// Internal wire model for the <c>contacts</c> of a registration or transfer body. The only current field is
 /// <see cref="Registrant"/>; <see cref="object.ToString"/> masks it so contact data
 /// never reaches logs.
 /// </summary>

@@ -3,13 +3,13 @@ using System.Text.Json.Serialization;
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Infrastructure.Wire;
 
 /// <summary>
-/// Internal wire model for §5.3.15 <c>result.dnssec_records[]</c> entries. Every field
+/// Internal wire model for the <c>result</c> of a zone's DNSSEC setting. Every field
 /// is nullable because Cloudflare may omit it.
 /// </summary>
 /// <remarks>
 /// <para>
-/// <see cref="Status"/> is the echoed <c>"status"</c> field
-/// (<c>"requested"</c> / <c>"completed"</c>).
+/// <see cref="Status"/> is the setting's <c>"status"</c> word
+/// (<c>"active"</c>, <c>"pending"</c>, <c>"disabled"</c>, <c>"pending-disabled"</c> or <c>"error"</c>).
 /// </para>
 /// <para>
 /// <see cref="Algorithm"/> / <see cref="DigestType"/> / <see cref="Digest"/> are
