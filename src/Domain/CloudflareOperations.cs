@@ -3,16 +3,16 @@ using Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain.Enums;
 namespace Renrelia.Hostpanel.Plugins.CloudflareRegistrar.Domain
 {
     /// <summary>
-    /// The operation names this gateway reports in its <c>RegistrarResponse</c>s.
+    /// The operation names this gateway reports in its logs and its <c>RegistrarUnavailableException</c>s.
     ///
-    /// One constant rather than a repeated string so that the response's operation can never
+    /// One constant rather than a repeated string so that the reported operation can never
     /// drift away from the verb the request actually made.
     /// </summary>
     internal static class CloudflareOperations
     {
         /// <summary>
         /// nameof makes each value the constant's own identifier. Renaming a constant therefore
-        /// also changes the operation text reported in responses.
+        /// also changes the operation text reported in logs and errors.
         /// </summary>
         public const string GetRegistration = nameof(GetRegistration);
 
